@@ -8,7 +8,7 @@ namespace eIDGov_LocalServer
         /// </summary>
         public static string errCode2Msg(int nRc, out string msg)
         {
-            // The cast reinterprets the bits, so a negative nRc such as -2046467327 becomes
+            // The cast reinterprets the bits, so a negative nRc such as -2046790911 becomes
             // 0x86007301 rather than failing.
             uint hex = (uint)nRc;
             string hex_str = string.Format("0x{0}", hex.ToString("X8"));
