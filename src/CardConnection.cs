@@ -41,16 +41,16 @@ internal class CardConnection
     /// C++ native API function PubCACardUnblockPIN.
     /// </summary>
     /// <param name="ReaderUserToken">The Char array containing user token reader names</param>
-    /// <param name="SAMPIN">The Char array containing SO PIN</param>
-    /// <param name="SAMPINLength">The length of SO PIN</param>
+    /// <param name="SOPIN">The Char array containing SO PIN</param>
+    /// <param name="SOPINLength">The length of SO PIN</param>
     /// <param name="NewPIN">The Char array containing PIN for DSC card</param>
     /// <param name="NewPINLength">The PIN length for DSC card</param>
     /// <returns>0 on success, -1 on failure</returns>
     [DllImport(NativeLibDLL, EntryPoint = "PubCACardUnblockPIN", CharSet = CharSet.Unicode, CallingConvention = CallingConvention.StdCall)]
-    static extern int PubCACardUnblockPINFn([In] string ReaderUserToken, [In]byte[] SAMPIN, [In]int SAMPINLength, [In]byte[] NewPIN, [In]int NewPINLength);
+    static extern int PubCACardUnblockPINFn([In] string ReaderUserToken, [In]byte[] SOPIN, [In]int SOPINLength, [In]byte[] NewPIN, [In]int NewPINLength);
     
     /// <summary>
-    /// Rremoves empty strings in the char array.
+    /// Removes empty strings in the char array.
     /// </summary>
     /// <param name="array">IEnumerable array of strings</param>
     /// <returns>String array without empty strings</returns>

@@ -18,12 +18,12 @@ public class UnblockLib
         if (readerName == "")
             return -1;
 
-        CardConnection ctest = new CardConnection();
+        CardConnection cardConnection = new CardConnection();
         byte[] SOPINByteArray = StringToByteArray(SOPIN);
         // The new PIN is sent as UTF-8 text bytes, unlike the SO PIN which is parsed as hex.
         byte[] NewPINByteArray = System.Text.Encoding.UTF8.GetBytes(NewPIN);
-        ctest.getReaderList();
-        int ret = ctest.PubCACardUnblockPIN(readerName, SOPINByteArray, SOPINByteArray.Length, NewPINByteArray, NewPINByteArray.Length);
+        cardConnection.getReaderList();
+        int ret = cardConnection.PubCACardUnblockPIN(readerName, SOPINByteArray, SOPINByteArray.Length, NewPINByteArray, NewPINByteArray.Length);
         return ret;
     }
 
