@@ -85,7 +85,6 @@ internal class CardConnection
     public IList<string> getReaderList()
     {
         int len = 0;
-        int retVal = 0;
 
         // The first call passes a null buffer so the native side only reports the required size
         // into len; its return value is ignored because only len matters here.
@@ -95,7 +94,7 @@ internal class CardConnection
 
         // The second call fills the buffer sized by the first; a reader attached between the two
         // calls could make the list no longer fit, and any nonzero result is reported as null.
-        retVal = CIOP_ListReaders(readerArray, ref len);
+        int retVal = CIOP_ListReaders(readerArray, ref len);
         if (retVal != 0)
             return null;
 

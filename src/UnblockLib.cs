@@ -23,8 +23,7 @@ public class UnblockLib
         // The new PIN is sent as UTF-8 text bytes, unlike the SO PIN which is parsed as hex.
         byte[] NewPINByteArray = System.Text.Encoding.UTF8.GetBytes(NewPIN);
         cardConnection.getReaderList();
-        int ret = cardConnection.PubCACardUnblockPIN(readerName, SOPINByteArray, SOPINByteArray.Length, NewPINByteArray, NewPINByteArray.Length);
-        return ret;
+        return cardConnection.PubCACardUnblockPIN(readerName, SOPINByteArray, SOPINByteArray.Length, NewPINByteArray, NewPINByteArray.Length);
     }
 
     private byte[] StringToByteArray(string hex)

@@ -10,8 +10,7 @@ namespace eIDGov_LocalServer
         {
             // The cast reinterprets the bits, so a negative nRc such as -2046790911 becomes
             // 0x86007301 rather than failing.
-            uint hex = (uint)nRc;
-            string hex_str = string.Format("0x{0}", hex.ToString("X8"));
+            string hex_str = string.Format("0x{0}", ((uint)nRc).ToString("X8"));
 
             switch (hex_str)
             {
